@@ -10,8 +10,6 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Dravidor.VisualGDBLanguageServices.Common;
-using VisualGDB.LanguageService.Common;
 using EnvDTE;
 
 namespace VisualGDB.LanguageService
@@ -372,7 +370,7 @@ namespace VisualGDB.LanguageService
 				if (index > 0 && index <= _InnerService.ColorableItems.Length)
 				{
 					InvariantColorableItem _item = _InnerService.ColorableItems[index - 1];
-					item = new ColorableItem(_item.Name, _item.DisplayName, _item.ForeColor, _item.BackColor, _item.HiForeColor, _item.HiBackColor, _item.FontFlags);
+					item = new ColorableItem(_item.Name, _item.DisplayName, (COLORINDEX)_item.ForeColor, (COLORINDEX)_item.BackColor, _item.HiForeColor, _item.HiBackColor, (FONTFLAGS)_item.FontFlags);
 					return VSConstants.S_OK;
 				}
 				else
