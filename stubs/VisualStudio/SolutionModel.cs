@@ -132,12 +132,42 @@ namespace VisualStudioStandIn
         public object Object { get; set; }
     }
 
-    public class VCProjectModel : Model
+    /// <summary>What a VC++ project and its filters share: their files and sub-filters.</summary>
+    public abstract class FolderModel : Model
+    {
+        protected readonly List<VCFileModel> _Files = new List<VCFileModel>();
+        public CollectionModel Filters { get; } = new CollectionModel(typeof(IVCCollection));
+
+        protected FolderModel(Type face) : base(face)
+        {
+        }
+
+        protected abstract VCProjectModel Project { get; }
+
+        internal IEnumerable<VCFileModel> AllFiles()
+        {
+            return _Files.Concat(Filters.Items.Cast<VCFilterModel>().SelectMany(f => f.AllFiles()));
+        }
+
+        public object AddFilter(string name)
+        {
+            var filter = new VCFilterModel(Project) { Name = name };
+            Filters.Items.Add(filter);
+            return filter;
+        }
+
+        public object AddFile(string path)
+        {
+            var file = Project.NewFile(path);
+            _Files.Add(file);
+            return file;
+        }
+    }
+
+    public class VCProjectModel : FolderModel
     {
         readonly ProjectModel _Project;
         public CollectionModel Configurations { get; } = new CollectionModel(typeof(IVCCollection));
-        public CollectionModel Filters { get; } = new CollectionModel(typeof(IVCCollection));
-        readonly List<VCFileModel> _Files = new List<VCFileModel>();
 
         public VCProjectModel(ProjectModel project, string name) : base(typeof(VCProject))
         {
@@ -145,6 +175,7 @@ namespace VisualStudioStandIn
             Name = name;
         }
 
+        protected override VCProjectModel Project { get { return this; } }
         public string ProjectFile { get { return _Project.FullName; } }
         public object Object { get { return _Project.Proxy; } }
 
@@ -152,11 +183,6 @@ namespace VisualStudioStandIn
         public CollectionModel Files
         {
             get { return new CollectionModel(AllFiles()); }
-        }
-
-        internal IEnumerable<VCFileModel> AllFiles()
-        {
-            return _Files.Concat(Filters.Items.Cast<VCFilterModel>().SelectMany(f => f.AllFiles()));
         }
 
         public void AddConfiguration(string name)
@@ -175,26 +201,12 @@ namespace VisualStudioStandIn
                 file.Configurations.Items.RemoveAll(c => c.Name == cfg.Name);
         }
 
-        public object AddFile(string path)
-        {
-            var file = NewFile(path);
-            _Files.Add(file);
-            return file;
-        }
-
         internal VCFileModel NewFile(string path)
         {
             var file = new VCFileModel(Path.GetDirectoryName(ProjectFile)) { RelativePath = path };
             foreach (VCConfigurationModel cfg in Configurations.Items)
                 file.Configurations.Items.Add(new VCFileConfigurationModel { Name = cfg.Name });
             return file;
-        }
-
-        public object AddFilter(string name)
-        {
-            var filter = new VCFilterModel(this) { Name = name };
-            Filters.Items.Add(filter);
-            return filter;
         }
     }
 
@@ -246,11 +258,9 @@ namespace VisualStudioStandIn
         public string PreprocessorDefinitions { get; set; }
     }
 
-    public class VCFilterModel : Model
+    public class VCFilterModel : FolderModel
     {
         readonly VCProjectModel _Project;
-        public CollectionModel Filters { get; } = new CollectionModel(typeof(IVCCollection));
-        readonly List<VCFileModel> _Files = new List<VCFileModel>();
 
         public VCFilterModel(VCProjectModel project) : base(typeof(VCFilter))
         {
@@ -266,24 +276,7 @@ namespace VisualStudioStandIn
             get { return new CollectionModel(_Files); }
         }
 
-        internal IEnumerable<VCFileModel> AllFiles()
-        {
-            return _Files.Concat(Filters.Items.Cast<VCFilterModel>().SelectMany(f => f.AllFiles()));
-        }
-
-        public object AddFilter(string name)
-        {
-            var filter = new VCFilterModel(_Project) { Name = name };
-            Filters.Items.Add(filter);
-            return filter;
-        }
-
-        public object AddFile(string path)
-        {
-            var file = _Project.NewFile(path);
-            _Files.Add(file);
-            return file;
-        }
+        protected override VCProjectModel Project { get { return _Project; } }
 
         public void RemoveFile(object file)
         {
