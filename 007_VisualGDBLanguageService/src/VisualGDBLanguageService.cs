@@ -393,7 +393,7 @@ namespace VisualGDB.LanguageService
 		public override Colorizer GetColorizer(IVsTextLines buffer)
 		{
 			if (_InnerService.ColorableItems == null || _InnerService.ColorableItems.Length == 0)
-				base.GetColorizer(buffer);
+				return base.GetColorizer(buffer);
 
 			// One colorizer per buffer, reused across sources of that buffer.
 			foreach (CustomColorizer cc in _CachedColorizers)

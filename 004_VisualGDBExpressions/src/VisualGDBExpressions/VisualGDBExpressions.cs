@@ -218,11 +218,11 @@ namespace VisualGDBExpressions
             if (string.IsNullOrEmpty(str))
                 return str;
 
-            if (str[0] != '"' || str[str.Length - 1] != '"')
+            if (str.Length < 2 || str[0] != '"' || str[str.Length - 1] != '"')
                 return str; //Not a string
 
-            // Only text wrapped in double quotes on both ends is unescaped; a single '"' passes
-            // both checks and then fails on Substring(1, -1).
+            // Only text wrapped in double quotes on both ends is unescaped; a single '"' is
+            // returned as it is.
             return Regex.Unescape(str.Substring(1, str.Length - 2));
         }
 
