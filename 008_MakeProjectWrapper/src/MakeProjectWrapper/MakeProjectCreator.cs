@@ -15,8 +15,8 @@ namespace MakeProjectWrapper
         /// </summary>
         private static int VersionToYear(string ver)
         {
-            var tmp = int.Parse(ver.Substring(0, ver.IndexOf(".")));
-            switch (tmp)
+            var major = int.Parse(ver.Substring(0, ver.IndexOf(".")));
+            switch (major)
             {
                 case 8: return 2005;
                 case 9: return 2008;
@@ -39,10 +39,10 @@ namespace MakeProjectWrapper
 
         public static IMakeProjectFactory CreateMakeProjectFactory(String ver)
         {
-            ResolveEventHandler hdr = CurrentDomain_AssemblyResolve;
+            ResolveEventHandler handler = CurrentDomain_AssemblyResolve;
             // The handler must be in place before the plug-in loads, and the finally block removes
             // it whatever the outcome.
-            AppDomain.CurrentDomain.AssemblyResolve += hdr;
+            AppDomain.CurrentDomain.AssemblyResolve += handler;
             try
             {
                 int year = VersionToYear(ver);
@@ -74,7 +74,7 @@ namespace MakeProjectWrapper
             }
             finally
             {
-                AppDomain.CurrentDomain.AssemblyResolve -= hdr;
+                AppDomain.CurrentDomain.AssemblyResolve -= handler;
             }
         }
     }
