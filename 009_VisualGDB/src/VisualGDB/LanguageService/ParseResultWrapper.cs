@@ -45,31 +45,31 @@ namespace VisualGDB.LanguageService
                 if (obj == null || !(obj is HiddenRegion))
                     return false;
 
-                HiddenRegion noCaseString = obj as HiddenRegion;
+                HiddenRegion other = obj as HiddenRegion;
                 bool bTextsMatch = false;
                 bool bOffsetMatches = false;
 
                 // One null banner and one set banner never match; two null banners count as equal.
-                if ((noCaseString.Banner == null) != (this.Banner == null))
+                if ((other.Banner == null) != (this.Banner == null))
                     return false;
 
-                if (noCaseString.Banner == null)
+                if (other.Banner == null)
                     bTextsMatch = true;
                 else
-                    bTextsMatch = this.Banner == noCaseString.Banner;
+                    bTextsMatch = this.Banner == other.Banner;
 
                 // Same null rule as the banner: both spans null counts as a match, only one null
                 // does not.
-                if (noCaseString.Span == null != (Span == null))
+                if (other.Span == null != (Span == null))
                     return false;
 
-                if (noCaseString.Span == null)
+                if (other.Span == null)
                     bOffsetMatches = true;
                 else
-                    bOffsetMatches = Span.iEndIndex == noCaseString.Span.iEndIndex &&
-                        Span.iEndLine == noCaseString.Span.iEndLine &&
-                        Span.iStartIndex == noCaseString.Span.iStartIndex &&
-                        Span.iStartLine == noCaseString.Span.iStartLine;
+                    bOffsetMatches = Span.iEndIndex == other.Span.iEndIndex &&
+                        Span.iEndLine == other.Span.iEndLine &&
+                        Span.iStartIndex == other.Span.iStartIndex &&
+                        Span.iStartLine == other.Span.iStartLine;
 
                 // Equals is overridden without GetHashCode, so hash-based collections may not
                 // group equal regions together.
