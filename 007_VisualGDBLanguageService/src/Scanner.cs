@@ -28,7 +28,7 @@ namespace VisualGDB.LanguageService
 			if (_CurrentSourceLine == null || _InitialLineOffset < 0)
 				return false;
 
-			TokenInfo result = WrapperConverters.Convert(_Tokenizer.GetTokenInfo(((IVsTextLinesWrapper)new TextLinesWrapper(Buffer)), _CurrentSourceLine, _CurrentLineOffset));
+			TokenInfo result = WrapperConverters.Convert(_Tokenizer.GetTokenInfo(new TextLinesWrapper(Buffer), _CurrentSourceLine, _CurrentLineOffset));
 			if (result == null)
 				return false;
 
@@ -53,7 +53,7 @@ namespace VisualGDB.LanguageService
 			if (_CurrentSourceLine == null || _InitialLineOffset < 0)
 				return false;
 
-			var result = _Tokenizer.GetTokenColorInfo(((IVsTextLinesWrapper)new TextLinesWrapper(Buffer)), _CurrentSourceLine, line, _CurrentLineOffset);
+			var result = _Tokenizer.GetTokenColorInfo(new TextLinesWrapper(Buffer), _CurrentSourceLine, line, _CurrentLineOffset);
 			if (result == null)
 				return false;
 
