@@ -290,9 +290,9 @@ namespace VisualGDB.LanguageService
 				return false;
 			for (int index = 0; index < list1.Count; index++)
 			{
-				if ((((object)list1[index]) == null) != (((object)list2[index]) == null))
+				if ((list1[index] == null) != (list2[index] == null))
 					return false;
-				if (((object)list1[index]) != null)
+				if (list1[index] != null)
 					if (!list1[index].Equals(list2[index]))
 						return false;
 			}
