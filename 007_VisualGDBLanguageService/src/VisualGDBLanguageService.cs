@@ -254,7 +254,7 @@ namespace VisualGDB.LanguageService
 									req.Sink.ProcessHiddenRegions = true;
 									req.Sink.AddHiddenRegion(new NewHiddenRegion()
 									{
-										dwBehavior = 0,
+										dwBehavior = (uint)HIDDEN_REGION_BEHAVIOR.hrbEditorControlled,
 										dwState = (uint)HIDDEN_REGION_STATE.hrsExpanded,
 										iType = (int)HIDDEN_REGION_TYPE.hrtCollapsible,
 										pszBanner = region.Banner,
