@@ -369,8 +369,8 @@ namespace VisualGDB.LanguageService
 				// else throws.
 				if (index > 0 && index <= _InnerService.ColorableItems.Length)
 				{
-					InvariantColorableItem _item = _InnerService.ColorableItems[index - 1];
-					item = new ColorableItem(_item.Name, _item.DisplayName, (COLORINDEX)_item.ForeColor, (COLORINDEX)_item.BackColor, _item.HiForeColor, _item.HiBackColor, (FONTFLAGS)_item.FontFlags);
+					InvariantColorableItem invariantItem = _InnerService.ColorableItems[index - 1];
+					item = new ColorableItem(invariantItem.Name, invariantItem.DisplayName, (COLORINDEX)invariantItem.ForeColor, (COLORINDEX)invariantItem.BackColor, invariantItem.HiForeColor, invariantItem.HiBackColor, (FONTFLAGS)invariantItem.FontFlags);
 					return VSConstants.S_OK;
 				}
 				else
