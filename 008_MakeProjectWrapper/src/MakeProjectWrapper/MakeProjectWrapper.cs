@@ -62,10 +62,10 @@ namespace MakeProjectWrapper
     /// </summary>
     public interface IMakeProjectFactory
     {
-        string ProjectExtension { get; }
         /// <summary>
         /// ProjectExtension is the file extension used for projects this factory creates.
         /// </summary>
+        string ProjectExtension { get; }
         IMakeProject CreateNewProject(Solution solution, string destination, string fileName, string VSBase, bool exclusive);
         IMakeProject Attach(Solution solution, Project prj);
     }
